@@ -217,9 +217,12 @@ public class GameManager : MonoBehaviour
 
     public void PauseGame()
     {
+        // Game time stops, so characters stand still until UnpauseGame.
+        Time.timeScale = 0f;
     }
 
     public void UnpauseGame()
     {
+        Time.timeScale = 1f;
     }
 }
