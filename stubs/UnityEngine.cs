@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine: not Unity, only the members that the game's scripts, the example and
-// the tests call, so that the scripts run in a console. PlayerLoop.RunFrame and SceneManager.AddScene
-// are the stand-in's own: through them a host plays the engine's part (frames and scene files).
+// Stand-in for the Unity engine: not Unity, only the members that the scripts, the example and the tests
+// call. PlayerLoop.RunFrame and SceneManager.AddScene are its own: a host plays the engine's part with them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,26 +10,23 @@ namespace UnityEngine
 {
     public class Object
     {
+        internal const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         public string name;
         internal bool destroyed;
 
         public static implicit operator bool(Object obj) => obj is not null && !obj.destroyed;
 
-        /// <summary>
-        /// Copies the object with its children and components; a copied field that pointed into the
-        /// original points at the copy's own object instead.
-        /// </summary>
+        // A copied field that pointed into the original points at the copy's own object.
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent)
         {
             var copies = new Dictionary<Object, Object>();
             var copy = Copy(original, parent, copies);
-            copy.name += "(Clone)";
             copy.transform.position = position;
             foreach (var component in copies.Values.OfType<Component>())
             {
                 for (var type = component.GetType(); type != typeof(Object); type = type.BaseType)
                 {
-                    foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    foreach (var field in type.GetFields(Members))
                     {
                         if (field.GetValue(component) is Object value && copies.TryGetValue(value, out var own))
                         {
@@ -47,30 +43,23 @@ namespace UnityEngine
             var copy = new GameObject(original.name);
             copy.SetActive(original.activeSelf);
             copy.transform.parent = parent;
-            copy.transform.localScale = original.transform.localScale;
             copies[original] = copy;
             copies[original.transform] = copy.transform;
             foreach (var component in original.components.Where(c => c is not Transform))
             {
                 var clone = (Component)component.MemberwiseClone();
                 clone.gameObject = copy;
-                if (clone is MonoBehaviour behaviour)
-                {
-                    behaviour.awoken = behaviour.enabledNow = behaviour.started = false;
-                }
                 copy.components.Add(clone);
                 copies[component] = clone;
             }
-            foreach (var child in original.transform.children.ToArray())
+            foreach (var child in original.transform.children)
             {
                 Copy(child.gameObject, copy.transform, copies);
             }
             return copy;
         }
 
-        /// <summary>
-        /// Done at the end of the frame.
-        /// </summary>
+        // Done at the end of the frame.
         public static void Destroy(GameObject obj) => PlayerLoop.doomed.Add(obj);
 
         public static void DontDestroyOnLoad(GameObject target) => SceneManager.kept.Add(target);
@@ -98,9 +87,7 @@ namespace UnityEngine
         public bool activeSelf { get; private set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-        /// <summary>
-        /// The behaviours get OnEnable or OnDisable at the start of the next frame.
-        /// </summary>
+        // The behaviours get OnEnable or OnDisable at the start of the next frame.
         public void SetActive(bool value) => activeSelf = value;
 
         public T AddComponent<T>() where T : Component, new()
@@ -119,10 +106,6 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>()
         {
-            if (!activeInHierarchy)
-            {
-                return new T[0];
-            }
             return components.OfType<T>().Concat(transform.children.SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray();
         }
 
@@ -178,9 +161,7 @@ namespace UnityEngine
         public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
     }
 
-    /// <summary>
-    /// The engine's frame (the stand-in's own): the host calls RunFrame once a frame.
-    /// </summary>
+    // The engine's frame: the host calls RunFrame once a frame.
     public static class PlayerLoop
     {
         internal static readonly List<GameObject> doomed = new List<GameObject>();
@@ -253,15 +234,12 @@ namespace UnityEngine
             SceneManager.objects.Remove(obj);
         }
 
-        /// <summary>
-        /// Calls a message by name, as Unity does: declared on the behaviour's class or a base class,
-        /// of any access; an exception is logged and the frame goes on.
-        /// </summary>
+        // As Unity: declared on the class or a base class, of any access; an exception is logged.
         internal static void Call(MonoBehaviour behaviour, string message, params object[] args)
         {
             for (var type = behaviour.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
             {
-                var method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                var method = type.GetMethod(message, Object.Members);
                 if (method != null)
                 {
                     try
@@ -311,9 +289,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        /// <summary>
-        /// Raised by Quit, so that the host can end.
-        /// </summary>
+        // Raised by Quit, so that the host can end.
         public static event Action quitting;
 
         public static void Quit() => quitting?.Invoke();
@@ -323,23 +299,14 @@ namespace UnityEngine
     {
         public float x, y;
 
-        public Vector2(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-        }
+        public Vector2(float x, float y) => (this.x, this.y) = (x, y);
     }
 
     public struct Vector3
     {
         public float x, y, z;
 
-        public Vector3(float x, float y, float z)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-        }
+        public Vector3(float x, float y, float z) => (this.x, this.y, this.z) = (x, y, z);
 
         public static float Distance(Vector3 a, Vector3 b)
         {
@@ -354,18 +321,14 @@ namespace UnityEngine
         public static Quaternion identity => default;
     }
 
-    /// <summary>
-    /// Blank placeholders: a name and no art.
-    /// </summary>
+    // Blank placeholders: a name and no art.
     public class Sprite : Object { }
 
     public class AudioClip : Object { }
 
     public class AudioSource : Behaviour
     {
-        /// <summary>
-        /// Every clip played, in order, for the host to show (the stand-in's own).
-        /// </summary>
+        // Every clip played, for the host to show.
         public static readonly List<AudioClip> played = new List<AudioClip>();
 
         public void PlayOneShot(AudioClip clip) => played.Add(clip);
@@ -381,17 +344,11 @@ namespace UnityEngine
 
     public abstract class PropertyAttribute : Attribute { }
 
-    public class HeaderAttribute : PropertyAttribute
-    {
-        public HeaderAttribute(string header) { }
-    }
+    public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
 
     public class SpaceAttribute : PropertyAttribute { }
 
-    public class TooltipAttribute : PropertyAttribute
-    {
-        public TooltipAttribute(string tooltip) { }
-    }
+    public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
 
     public class TextAreaAttribute : PropertyAttribute { }
 

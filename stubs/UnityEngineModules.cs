@@ -1,5 +1,4 @@
-// Stand-in for Unity's scene, event, UI and event-system modules: not Unity, only the members that the
-// game's scripts, the example and the tests call.
+// Stand-in for Unity's scene, event, UI and event-system modules: only the members that are called.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,9 +17,7 @@ namespace UnityEngine.SceneManagement
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static Scene active;
 
-        /// <summary>
-        /// The stand-in's own: the code that builds a scene, as its scene file would hold it.
-        /// </summary>
+        // The stand-in's own: the code that builds a scene, as its scene file would.
         public static void AddScene(string sceneName, Action build) => scenes[sceneName] = build;
 
         public static Scene GetActiveScene() => active;
