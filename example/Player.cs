@@ -1,6 +1,5 @@
-// The engine's part for the game, through the Unity stand-in: builds the Main and Game scenes in code as
-// their scene files would hold them, plays typed commands as the UI would deliver them, and tells what
-// the screen would show.
+// The engine's part for the game, through the Unity stand-in: builds the scenes in code as their files
+// would hold them, plays typed commands as the UI would deliver them, and tells what the screen shows.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -26,9 +25,7 @@ public static class Player
         Application.quitting += () => quit = true;
     }
 
-    /// <summary>
-    /// Starts as the engine does: time running, the cursor free, the Main scene loaded.
-    /// </summary>
+    // Starts as the engine does: time running, the cursor free, the Main scene loaded.
     public static string Start()
     {
         quit = false;
@@ -38,10 +35,7 @@ public static class Player
         return Play("");
     }
 
-    /// <summary>
-    /// Plays one command, then frames of 1/60 s until the cursor is free again or 5 s of frames have
-    /// passed, and returns the screen.
-    /// </summary>
+    // One command, then frames of 1/60 s until the cursor is free or 5 s of frames have passed.
     public static string Play(string command)
     {
         string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -60,14 +54,9 @@ public static class Player
         var menu = Object.FindObjectOfType<MainGameManager>();
         var game = Object.FindObjectOfType<GameManager>();
         // The pause key is no pointer event: it works while the cursor is locked.
-        if (game && words[0] == "pause")
+        if (game && (words[0] == "pause" || words[0] == "unpause"))
         {
-            game.PauseGame();
-            return null;
-        }
-        if (game && words[0] == "unpause")
-        {
-            game.UnpauseGame();
+            (words[0] == "pause" ? (Action)game.PauseGame : game.UnpauseGame)();
             return null;
         }
         if (Cursor.lockState == CursorLockMode.Locked)
@@ -259,9 +248,9 @@ public static class Player
         {
             name = name,
             sprite = new Sprite { name = name },
-            rulerSprite = new Sprite { name = name + " ruler" },
-            iconOneSprite = new Sprite { name = name + " icon 1" },
-            iconTwoSprite = new Sprite { name = name + " icon 2" },
+            rulerSprite = new Sprite { name = "ruler" },
+            iconOneSprite = new Sprite { name = "icon" },
+            iconTwoSprite = new Sprite { name = "icon" },
             sound = new AudioClip { name = name + " sound" },
             phrases = phrases,
         };

@@ -5,52 +5,43 @@ using UnityEngine;
 
 public static class StateExample
 {
-    class Idle : State
+    class Step : State
     {
+        public string name;
         public State next;
+        public int framesToNext;
+        public int framesToStop;
         int frames;
+        int stopping;
 
         public override State Update()
         {
-            // Asks for the next state on its third frame; it has nothing to wait for on exit.
-            return ++frames % 3 == 0 ? next : null;
+            return ++frames % framesToNext == 0 ? next : null;
         }
-    }
-
-    class Walk : State
-    {
-        public State next;
-        int frames;
-        int stopping;
 
         public override void Exit()
         {
             base.Exit();
-            stopping = 2;
+            stopping = framesToStop;
         }
 
         public override bool Exited()
         {
-            // Takes two more frames to stop walking.
-            Console.WriteLine("  Walk.Exited: " + (stopping == 0));
+            Console.WriteLine("  " + name + ".Exited: " + (stopping == 0));
             return stopping-- <= 0;
-        }
-
-        public override State Update()
-        {
-            return ++frames % 4 == 0 ? next : null;
         }
 
         public override void OnTriggerEnter(Collider other)
         {
-            Console.WriteLine("  Walk.OnTriggerEnter: " + other.name);
+            Console.WriteLine("  " + name + ".OnTriggerEnter: " + other.name);
         }
     }
 
     class Walker : StateManager
     {
-        public readonly Idle idle = new Idle();
-        public readonly Walk walk = new Walk();
+        // Idle asks for Walk on its third frame; Walk asks for Idle on its fourth and takes two frames to stop.
+        public readonly Step idle = new Step { name = "Idle", framesToNext = 3 };
+        public readonly Step walk = new Step { name = "Walk", framesToNext = 4, framesToStop = 2 };
 
         protected override void OnEnable()
         {
@@ -68,11 +59,11 @@ public static class StateExample
         var walker = new GameObject("Walker").AddComponent<Walker>();
         walker.walk.events.onEnterState.AddListener(() => Console.WriteLine("  onEnterState: Walk"));
         walker.walk.events.onExitState.AddListener(() => Console.WriteLine("  onExitState: Walk"));
-        Console.WriteLine("OnEnable makes the initial state active without Enter; Idle asks for Walk on its third frame:");
+        Console.WriteLine("OnEnable makes Idle active without Enter; Idle asks for Walk and has exited at once:");
         Frames(walker, 3);
         Console.WriteLine("SendMessage(\"OnTriggerEnter\") reaches the active state:");
         walker.gameObject.SendMessage("OnTriggerEnter", new Collider { name = "a wall" });
-        Console.WriteLine("Walk asks for Idle on its fourth frame, and the switch waits until Walk has exited:");
+        Console.WriteLine("Walk asks for Idle, and the switch waits until Walk has exited:");
         Frames(walker, 6);
         Console.WriteLine("SetState(walk, false) switches at once:");
         walker.SetState(walker.walk, false);
@@ -89,7 +80,7 @@ public static class StateExample
         for (int i = 0; i < count; i++)
         {
             PlayerLoop.RunFrame(1f / 60f);
-            Console.WriteLine("frame " + ++frame + ": active " + walker.ActiveState().GetType().Name + ", last " + walker.LastState()?.GetType().Name);
+            Console.WriteLine("frame " + ++frame + ": active " + ((Step)walker.ActiveState()).name + ", last " + (walker.LastState() as Step)?.name);
         }
     }
 }
