@@ -20,7 +20,7 @@ public class StateManagerTests : IDisposable
             return next;
         }
 
-        public override bool Exited() => exitFrames-- <= 0;
+        public override bool Exited() => exitFrames-- <= 0 && base.Exited();
         public override void FixedUpdate() => calls.Add("FixedUpdate");
         public override void LateUpdate() => calls.Add("LateUpdate");
         public override void OnTriggerEnter(Collider other) => calls.Add("OnTriggerEnter");
