@@ -170,7 +170,10 @@ namespace UnityEngine
         {
             Time.deltaTime = seconds * Time.timeScale;
             Time.timeSinceLevelLoad += Time.deltaTime;
-            foreach (var behaviour in Behaviours())
+            // One list for the frame: what is made during it is enabled next frame, and the filters
+            // below are read as each behaviour is reached.
+            var behaviours = SceneManager.objects.ToArray().SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray();
+            foreach (var behaviour in behaviours)
             {
                 bool active = behaviour.gameObject.activeInHierarchy;
                 if (active && !behaviour.enabledNow)
@@ -188,14 +191,14 @@ namespace UnityEngine
                     Disable(behaviour);
                 }
             }
-            foreach (var behaviour in Behaviours().Where(b => b.enabledNow && !b.started))
+            foreach (var behaviour in behaviours.Where(b => b.enabledNow && !b.started))
             {
                 behaviour.started = true;
                 Call(behaviour, "Start");
             }
             foreach (var message in new[] { "FixedUpdate", "Update", "LateUpdate" })
             {
-                foreach (var behaviour in Behaviours().Where(b => b.enabledNow && b.started))
+                foreach (var behaviour in behaviours.Where(b => b.enabledNow && b.started))
                 {
                     Call(behaviour, message);
                 }
@@ -205,11 +208,6 @@ namespace UnityEngine
                 Kill(obj);
             }
             doomed.Clear();
-        }
-
-        static MonoBehaviour[] Behaviours()
-        {
-            return SceneManager.objects.ToArray().SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray();
         }
 
         static void Disable(MonoBehaviour behaviour)
