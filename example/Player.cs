@@ -238,7 +238,6 @@ public static class Player
         character.inExitPosition = inExitPosition;
         character.speedX = 6f;
         character.speedY = 4f;
-        character.heigh = 0.3f;
         return character;
     }
 

@@ -51,9 +51,9 @@ public class CharacterController : MonoBehaviour
 
     public void Move()
     {
-        // Movement runs only while farther than 0.5 units from the target, so a character stops
-        // anywhere within that radius rather than exactly on it.
-        if (Vector3.Distance(transform.position, targetPosition) > 0.5f)
+        // Movement runs only while farther than 0.5 units along x from the target, so a character stops
+        // anywhere within that range rather than exactly on it.
+        if (Mathf.Abs(transform.position.x - targetPosition.x) > 0.5f)
         {
             // x position
             float xPos = transform.position.x + (speedX * Time.deltaTime);
@@ -67,7 +67,7 @@ public class CharacterController : MonoBehaviour
             // to the target.
             transform.position = new Vector3(xPos, yPos, targetPosition.z);
             
-            if( Vector3.Distance(transform.position, targetPosition) <= 0.5f )
+            if( Mathf.Abs(transform.position.x - targetPosition.x) <= 0.5f )
             {
                 // Each flag is cleared once its event is raised, so one GoTo call yields at most
                 // one arrival event.

@@ -264,6 +264,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Sin(float f) => (float)Math.Sin(f);
+        public static float Abs(float f) => Math.Abs(f);
     }
 
     public static class Random
@@ -305,11 +306,6 @@ namespace UnityEngine
         public float x, y, z;
 
         public Vector3(float x, float y, float z) => (this.x, this.y, this.z) = (x, y, z);
-
-        public static float Distance(Vector3 a, Vector3 b)
-        {
-            return (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y) + (a.z - b.z) * (a.z - b.z));
-        }
 
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
     }

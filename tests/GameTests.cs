@@ -52,6 +52,7 @@ public class GameTests
     {
         NewGame("play");
         Assert.False(Game.tutorial.activeSelf);
+        Assert.InRange(Game.characters.Max(c => c.transform.position.x), -0.5f, 0.5f);
         Assert.Contains(Game.dialogBox.textName.text, Game.characters.Select(c => c.characterName));
         Assert.Contains(Game.items, i => i.phrases.Contains(Game.dialogBox.textPhrase.text));
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
