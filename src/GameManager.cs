@@ -73,15 +73,15 @@ public class GameManager : MonoBehaviour
         ShuffleCharacters();
         // Random permutation of every item for the scroll list, independent of the items drawn for
         // this game.
-        List<Item> scrollviewItems = items.OfType<Item>().ToList();
-        Item[] iviewItems = new Item[scrollviewItems.Count];
-        for (int i = 0; i < iviewItems.Length; i++)
+        List<Item> scrollviewItems = items.ToList();
+        Item[] shuffledItems = new Item[scrollviewItems.Count];
+        for (int i = 0; i < shuffledItems.Length; i++)
         {
             int randomIndex = UnityEngine.Random.Range(0, scrollviewItems.Count);
-            iviewItems[i] = scrollviewItems[randomIndex];
+            shuffledItems[i] = scrollviewItems[randomIndex];
             scrollviewItems.RemoveAt(randomIndex);
         }
-        scrollViewManager.SetupScrollView(iviewItems);
+        scrollViewManager.SetupScrollView(shuffledItems);
     }
 
     private void Update()
@@ -99,7 +99,7 @@ public class GameManager : MonoBehaviour
 
     private void ShuffleItems()
     {
-        List<Item> allItems = items.OfType<Item>().ToList();
+        List<Item> allItems = items.ToList();
         // Draws without replacement; itemsPerGame must not exceed items.Length, or the list runs
         // empty and indexing throws.
         for (int i = 0; i < itemsPerGame; i++)
