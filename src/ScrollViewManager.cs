@@ -54,21 +54,21 @@ public class ScrollViewManager : MonoBehaviour
     void SetFocusFX()
     {
         //find
-        var focusedSprite = FindFocusedItem();
+        var focusedFrame = FindFocusedItem();
 
-        if (!focusedSprite) return;
+        if (!focusedFrame) return;
 
-        focusedSprite.gameObject.transform.localScale = new Vector2(1.1f, 1.1f);
+        focusedFrame.gameObject.transform.localScale = new Vector2(1.1f, 1.1f);
     }
 
     void RemoveFocusFX()
     {
         //find
-        var focusedSprite = FindFocusedItem();
+        var focusedFrame = FindFocusedItem();
 
-        if (!focusedSprite) return;
+        if (!focusedFrame) return;
 
-        focusedSprite.gameObject.transform.localScale = new Vector2(1f, 1f);
+        focusedFrame.gameObject.transform.localScale = new Vector2(1f, 1f);
     }
 
     public void RemoveFocusedItem()
