@@ -58,10 +58,10 @@ public class CharacterController : MonoBehaviour
             // x position
             float xPos = transform.position.x + (speedX * Time.deltaTime);
             // y position: sine
-            float ySpeed = Time.timeSinceLevelLoad * speedY;
+            float yPhase = Time.timeSinceLevelLoad * speedY;
             // Vertical position ignores the target: it bobs between -heigh and +heigh along a sine
             // of level time, e.g. heigh 1 gives -1 to 1.
-            float yPos = Mathf.Sin(ySpeed) * heigh;
+            float yPos = Mathf.Sin(yPhase) * heigh;
 
             // x advances speedX units per second, e.g. 10, in the direction of its sign; z snaps
             // to the target.
